@@ -1,0 +1,13 @@
+namespace Valtero
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    public class DeviceCard
+    {
+        public DeviceCard()
+        {
+        }
+
+    }
+}
