@@ -74,18 +74,18 @@ namespace Valtero
             DeviceDataList deviceDataList = new DeviceDataList();
 
             var applicationTypeControl = new ApplicationTypeControl();
-            if (applicationTypeControl.GetApplicationType() != ApplicationType.Teacher)
+            if (applicationTypeControl.GetApplicationType() != ApplicationTypeControl.ApplicationType.STAND_ALONE)
             {
                 CopyDeviceDataList(_searchInput, deviceDataList);
             }
             CopyDeviceDataList(_input, deviceDataList);
-            if (applicationTypeControl.GetApplicationType() != ApplicationType.Teacher)
+            if (applicationTypeControl.GetApplicationType() != ApplicationTypeControl.ApplicationType.STAND_ALONE)
             {
                 CopyDeviceDataList(_searchOutput, deviceDataList);
             }
             CopyDeviceDataList(_output, deviceDataList);
             CopyDeviceDataList(_studentOutput, deviceDataList);
-            if (applicationTypeControl.GetApplicationType() != ApplicationType.Teacher)
+            if (applicationTypeControl.GetApplicationType() != ApplicationTypeControl.ApplicationType.STAND_ALONE)
             {
                 CopyDeviceDataList(_otherClassroomsOutput, deviceDataList);
             }
@@ -110,7 +110,7 @@ namespace Valtero
             DeviceDataList deviceDataList = new DeviceDataList();
 
             var applicationTypeControl = new ApplicationTypeControl();
-            if (applicationTypeControl.GetApplicationType() != ApplicationType.Teacher)
+            if (applicationTypeControl.GetApplicationType() != ApplicationTypeControl.ApplicationType.STAND_ALONE)
             {
                 CopyDeviceDataList(_searchInput, deviceDataList);
             }
@@ -134,13 +134,13 @@ namespace Valtero
             DeviceDataList deviceDataList = new DeviceDataList();
 
             var applicationTypeControl = new ApplicationTypeControl();
-            if (applicationTypeControl.GetApplicationType() != ApplicationType.Teacher)
+            if (applicationTypeControl.GetApplicationType() != ApplicationTypeControl.ApplicationType.STAND_ALONE)
             {
                 CopyDeviceDataList(_searchOutput, deviceDataList);
             }
             CopyDeviceDataList(_output, deviceDataList);
             CopyDeviceDataList(_studentOutput, deviceDataList);
-            if (applicationTypeControl.GetApplicationType() != ApplicationType.Teacher)
+            if (applicationTypeControl.GetApplicationType() != ApplicationTypeControl.ApplicationType.STAND_ALONE)
             {
                 CopyDeviceDataList(_otherClassroomsOutput, deviceDataList);
             }

@@ -1098,7 +1098,7 @@ namespace Valtero
 					}
 					// Other-classroom displays are cleared only on a normal panel in integrate
 					// mode.
-					if (applicationTypeControl.GetApplicationType() == ApplicationTypeControl.ApplicationType.NORMAL_PANEL && this._isIntegrate)
+					if (applicationTypeControl.GetApplicationType() == ApplicationTypeControl.ApplicationType.STAND_ALONE && this._isIntegrate)
 					{
 						foreach (DeviceData deviceData3 in this._allDeviceDataList._otherClassroomsOutput)
 						{

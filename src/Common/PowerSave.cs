@@ -111,7 +111,7 @@ namespace Valtero.Common
             UdpPacket udp = commonData.GetUdp();
             PacketMaker maker = new PacketMaker();
             // The current delay is asked from all decoders when the window opens.
-            udp.SendPacket(maker.Make(id: "CLIENT", command: "REQUEST_GET_DELAY_BEFORE_DISPLAY_GOES_TO_POWER_SAVING", data: ""));
+            udp.SendPacket(maker.Make(destination: "CLIENT", command: "REQUEST_GET_DELAY_BEFORE_DISPLAY_GOES_TO_POWER_SAVING", data: ""));
         }
 
 
@@ -171,11 +171,11 @@ namespace Valtero.Common
             }
             else
             {
-                udp.SendPacket(maker.Make(id: idAddress, command: command, data: time));
+                udp.SendPacket(maker.Make(destination: idAddress, command: command, data: time));
 
                 System.Threading.Thread.Sleep(millisecondsTimeout: 300);
 
-                udp.SendPacket(maker.Make(id: idAddress, command: "REQUEST_REBOOT", data: ""));
+                udp.SendPacket(maker.Make(destination: idAddress, command: "REQUEST_REBOOT", data: ""));
             }
             
             VbUtil vbUtil = new VbUtil();

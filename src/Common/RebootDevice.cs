@@ -111,7 +111,7 @@ namespace Valtero.Common
             // そのほか
             else
             {
-                udp.SendPacket(maker.Make(id: targetIdAddress, command: "REQUEST_REBOOT", data: ""));
+                udp.SendPacket(maker.Make(destination: targetIdAddress, command: "REQUEST_REBOOT", data: ""));
             }
             #endregion
 

@@ -5,7 +5,6 @@ using Valtero.Common;
 using Valtero.DeviceControl;
 using System.CodeDom.Compiler;
 using Valtero.Util.DrawArrowLine;
-using Valtero.ConnectListControl;
 using System.Windows;
 
 namespace Valtero.Util.Ini
