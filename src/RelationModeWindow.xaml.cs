@@ -153,11 +153,11 @@ namespace Valtero
                         }
                     }
 
-                    // The delegate is empty; the Invoke only waits until the UI thread has
-                    // processed pending work.
+                    // The list is redrawn on the UI thread so the state column shows the new
+                    // state.
                     MyDelegate myMethod = new MyDelegate(() =>
                     {
-
+                        this.SearchDeviceList.Items.Refresh();
                     });
                     Dispatcher.Invoke(DispatcherPriority.Normal, myMethod);
                 }
@@ -203,8 +203,8 @@ namespace Valtero
                 case "RESPONSE_SET_EDID_INFO":
                 case "RESPONSE_SET_DEFAULT_HDMI_INFO":
                 case "RESPONSE_SET_CUSTOM_EDID":
-                case "RESPONSE_SET_DEFAULT_HDMI_2K":
-                case "RESPONSE_SET_DEFAULT_HDMI_4K":
+                case "RESPONSE_SET_DEFAULT_EDID_HDMI_2K":
+                case "RESPONSE_SET_DEFAULT_EDID_HDMI_4K":
                     resultMessage.SetEdidResult(convertReceiveData);
                     break;
                 case "RESPONSE_GET_DELAY_BEFORE_DISPLAY_GOES_TO_POWER_SAVING":

@@ -144,6 +144,7 @@ namespace Valtero.Common
 
         private void SetVersion()
         {
+            Version.Content = Valtero.Properties.Resources.DetailSetting_Version + " " + Valtero.Properties.Resources.ApplicationVersion;
         }
 
         /// <summary>
