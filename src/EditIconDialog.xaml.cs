@@ -125,13 +125,10 @@ namespace Valtero
                 deleteList.Add(item.ToString());
             }
 
-            // The binding is cleared first because Items cannot be changed directly while
-            // ItemsSource is set.
-            EditImageListBox.ClearValue(ItemsControl.ItemsSourceProperty);
-            
+            // The selected icon files are deleted; the folders are then read again.
             foreach (var filePath in deleteList)
             {
-                EditImageListBox.Items.Remove(filePath);
+                File.Delete(filePath);
             }
 
             RefreshImageListBox();
