@@ -193,10 +193,8 @@ namespace Valtero
 
             if (IPAddress.TryParse(ipAddress.Text, out parseIp) && oldIpMode == "static")
             {
-                // The selected device is also in this list, so keeping its current address while
-                // changing only the mask or gateway is reported as a duplicate.
                 var duplicateIp =
-                commonData.GetAllDeviceDataListObject().GetAllDeviceDataList().Where(w => w._ipAddress == parseIp.ToString()).Any();
+                commonData.GetAllDeviceDataListObject().GetAllDeviceDataList().Where(w => w._ipAddress == parseIp.ToString() && w._serialNumber != selectedDevice._serialNumber).Any();
 
                 if (duplicateIp)
                 {

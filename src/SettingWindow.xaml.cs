@@ -93,6 +93,15 @@ namespace Valtero
         /// <param name="e"></param>
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
+            // 保存された生徒アイコンを表示
+            ApplicationTypeControl atc = new ApplicationTypeControl();
+            IniFile ini = new IniFile(DefaultInformation._iniPath + atc.GetDetailSettingIniFileName());
+            string studentIconPath = ini.IniReadValue("Setting", "StudentOutputIcon");
+            if (studentIconPath != "")
+            {
+                VbUtil vbUtil = new VbUtil();
+                StudentOutputIcon.Source = vbUtil.GetBitmapImageFromFilePath(studentIconPath);
+            }
         }
 
         /// <summary>

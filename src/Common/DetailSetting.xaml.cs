@@ -251,10 +251,11 @@ namespace Valtero.Common
                 CommonData commonData = new CommonData();
 
                 UdpPacket udp = commonData.GetUdp();
-                // The socket is finalized before being rebound to the selected address; the ini is
-                // written only after InitUdpSocket returns.
+                // The socket is finalized before being rebound to the selected address and the
+                // receive loop is started on the new socket; the ini is written only after that.
                 udp.FinalizeSocket();
                 udp.InitUdpSocket(serectedIpAddress);
+                udp.PacketReceive();
                 ini.IniWriteValue("Setting", "SelectedIpAddress", serectedIpAddress);
 
                 vbUtil.ShowMessageBoxOk(Valtero.Properties.Resources.DetailSetting_ButtonMessageApplied, "");
