@@ -276,7 +276,7 @@ namespace Valtero
             var openFileDialog = new Microsoft.Win32.OpenFileDialog();
             openFileDialog.Title = Properties.Resources.IconDialog_SelectAIcon;
             // The filter limits the file types shown; the chosen file is still decoded as an
-            // image, and that throws if it is not one.
+            // image, and one that is not is refused with a message.
             openFileDialog.Filter = "Portable Network Graphic(.png)|*.png";
 
             var acceptFile = openFileDialog.ShowDialog();
@@ -288,9 +288,17 @@ namespace Valtero
             var filePath = openFileDialog.FileName;
 
             var displayImages = new BitmapImage();
-            displayImages.BeginInit();
-            displayImages.UriSource = new Uri(filePath);
-            displayImages.EndInit();
+            try
+            {
+                displayImages.BeginInit();
+                displayImages.UriSource = new Uri(filePath);
+                displayImages.EndInit();
+            }
+            catch (Exception)
+            {
+                new VbUtil().ShowMessageBoxOk(Properties.Resources.IconDialog_SelectAIcon, "");
+                return;
+            }
 
             // ビットマップイメージをエンコードして保存する
             var encPng = new PngBitmapEncoder();

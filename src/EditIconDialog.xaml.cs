@@ -89,9 +89,18 @@ namespace Valtero
                 String selecteFilePath = ofd.FileName;
                 BitmapImage bitmapImage = new BitmapImage();
 
-                bitmapImage.BeginInit();
-                bitmapImage.UriSource = new Uri(selecteFilePath);
-                bitmapImage.EndInit();
+                // A file that cannot be read as an image is refused with a message.
+                try
+                {
+                    bitmapImage.BeginInit();
+                    bitmapImage.UriSource = new Uri(selecteFilePath);
+                    bitmapImage.EndInit();
+                }
+                catch (Exception)
+                {
+                    new VbUtil().ShowMessageBoxOk(Properties.Resources.IconDialog_SelectAIcon, "");
+                    return;
+                }
 
                 // PNGの保存
                 BitmapEncoder encorder = new PngBitmapEncoder();
@@ -106,7 +115,11 @@ namespace Valtero
                 // The folder path and file name are joined by plain concatenation, so the folder
                 // path must end with a separator.
                 iconFolderPath += ofd.SafeFileName;
-                // FileMode.Create overwrites an existing icon that has the same file name.
+                // An icon with the same file name is never overwritten, so a built-in icon stays.
+                if (File.Exists(iconFolderPath))
+                {
+                    return;
+                }
                 using (FileStream stream = new FileStream(iconFolderPath, FileMode.Create))
                 {
                     encorder.Save(stream);

@@ -119,12 +119,13 @@ namespace Valtero
 						deviceDataList = this._allDeviceDataList._otherClassroomsOutput;
 					}
 					bool flag = false;
-					for (int j = 0; j < deviceDataList.Count; j++)
+					// The UI thread changes these lists, so a copy taken there is walked.
+					foreach (DeviceData deviceData in base.Dispatcher.Invoke(() => deviceDataList.ToList()))
 					{
-						DeviceData deviceData = deviceDataList[j];
 						try
 						{
-							PingReply pingReply = new Ping().Send(deviceData._ipAddress);
+							using Ping ping = new Ping();
+							PingReply pingReply = ping.Send(deviceData._ipAddress);
 							if (pingReply.Status == IPStatus.Success)
 							{
 								// The setting window is refreshed only when some device changed

@@ -121,17 +121,15 @@ namespace Valtero
                         deviceList = Dispatcher.Invoke(() => this.SearchDeviceList.ItemsSource as DeviceDataList);
                     }
 
-                    // Count is re-read on every pass while the UI thread may add items, so an
-                    // index can shift between checks.
-                    for (int j = 0; j < deviceList.Count; j++)
+                    // The UI thread adds to and clears these lists, so a copy taken there is
+                    // walked.
+                    foreach (DeviceData deviceData in Dispatcher.Invoke(() => deviceList.ToList()))
                     {
-                        DeviceData deviceData = deviceList[j];
-
                         try
                         {
                             // Ping.Send blocks, by default for about five seconds per unreachable
                             // device, so one round takes roughly 5 s plus the sum of all timeouts.
-                            Ping pingSender = new Ping();
+                            using Ping pingSender = new Ping();
 
                             // Send the ping to the IP address of the device.
                             PingReply reply = pingSender.Send(deviceData._ipAddress);
@@ -265,7 +263,7 @@ namespace Valtero
             // thread.
             DeviceData deviceData = new DeviceData(convertReceiveData._data);
             // ItemsSource is a DependencyProperty, so it must be read from the UI thread.
-            DeviceDataList deviceDataList = this.SearchDeviceList.ItemsSource as DeviceDataList;
+            DeviceDataList deviceDataList = Dispatcher.Invoke(() => this.SearchDeviceList.ItemsSource as DeviceDataList);
             MyDelegate myMethod = new MyDelegate(() =>
             {
                 DeviceData targetDevice = deviceDataList.Where(w => w._serialNumber == deviceData._serialNumber).FirstOrDefault();

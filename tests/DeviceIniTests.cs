@@ -20,11 +20,12 @@ namespace Valtero.Tests
         [Fact]
         public void SavedListsLoadBack()
         {
-            string iconPath = Path.Combine(_folder, "my icons", "icon12_onbg.png");
+            string iconPath = Path.Combine(_folder, "my icons", "アイコン.png");
             var saved = new AllDeviceDataList();
             saved._input.Add(DeviceDataTests.MakeDevice("E0001", "Host", "192.168.201.10"));
             saved._input.Add(DeviceDataTests.MakeDevice("E0002", "Host", "192.168.201.11"));
             saved._output.Add(DeviceDataTests.MakeDevice("D0001", "Client", "192.168.201.50"));
+            saved._output[0]._icon = new Uri("icons/icon15_onbg.png", UriKind.Relative);
             var student = DeviceDataTests.MakeDevice("D0002", "Client", "192.168.201.51");
             student._groupName = "グループA";
             student._icon = new Uri(iconPath);
@@ -42,6 +43,7 @@ namespace Valtero.Tests
             Assert.Single(loaded._otherClassroomsOutput);
             Assert.True(saved._input[1].EqualData(loaded._input[1]));
             Assert.True(saved._output[0].EqualData(loaded._output[0]));
+            Assert.Equal("icons/icon15_onbg.png", loaded._output[0]._icon.OriginalString);
             Assert.True(saved._otherClassroomsOutput[0].EqualData(loaded._otherClassroomsOutput[0]));
             var loadedStudent = loaded._studentOutput[0];
             Assert.True(student.EqualData(loadedStudent));

@@ -116,7 +116,7 @@ namespace Valtero.Common
                 commonData.GetUdp().SendPacket(pm.Make(
                     oldIp,
                     "REQUEST_SET_NETWORK_INFO",
-                    "static/" + " null/" + newIp + "/255.255.255.0/" + gateway));
+                    "static/null/" + newIp + "/255.255.255.0/" + gateway));
             }
         }
 

@@ -44,9 +44,15 @@ namespace Valtero.Common
         /// </summary>
         private List<DeviceControl.DeviceData> searchedDeviceList = new List<DeviceControl.DeviceData>();
 
+        /// <summary>
+        /// The version refresh timer; a later call replaces it, and closing the window stops it.
+        /// </summary>
+        private System.Timers.Timer refreshTimer;
+
         public FirmwareUpdate()
         {
             InitializeComponent();
+            Closed += (sender, e) => refreshTimer?.Dispose();
 
             //ファームウェアバージョン取得デバイス対象
             deviceListComboBox.Items.Add("All decoder");
@@ -173,12 +179,12 @@ namespace Valtero.Common
         /**Firmware更新完了後に、コンボボックスのFirmware Version　を表示するため、10秒おきにトリガー*/
         public void InvokeRefreshComboBox()
         {
-            // The timer is never stopped or kept, so it goes on firing every 10 seconds, and each
-            // call adds another one.
-            System.Timers.Timer timer = new System.Timers.Timer(10000);
+            // Only one timer runs: the one from an earlier call is stopped first.
+            refreshTimer?.Dispose();
+            refreshTimer = new System.Timers.Timer(10000);
 
-            timer.Elapsed += new ElapsedEventHandler(EventRefreshComboBox);
-            timer.Enabled = true;
+            refreshTimer.Elapsed += new ElapsedEventHandler(EventRefreshComboBox);
+            refreshTimer.Enabled = true;
         }
 
         /**ファームウェアファイルを選択し、状態更新*/
@@ -314,7 +320,7 @@ namespace Valtero.Common
             try
             {
                 //Pingの作成
-                Ping ping = new Ping();
+                using Ping ping = new Ping();
 
                 //Pingを飛ばす
                 PingReply reply = ping.Send(deviceData._ipAddress);
@@ -340,6 +346,8 @@ namespace Valtero.Common
             catch (Exception ex)
             {
                 System.Console.WriteLine("\nUploadFirmwareFile Exception : \n{0}", ex);
+                VbUtil vbUtil = new VbUtil();
+                vbUtil.ShowMessageBoxOk(deviceData._ipAddress + " : " + Valtero.Properties.Resources.Firmware_UpdateFailed, Valtero.Properties.Resources.Firmware_DialogMessageTitle);
             }
         }
 

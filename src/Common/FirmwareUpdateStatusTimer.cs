@@ -15,6 +15,10 @@ namespace Valtero.Common
         FirmwareUpdate firmwareUpdate;
         String res = "";
         /// <summary>
+        /// The poll thread still running, if any; a tick starts no new poll while it runs.
+        /// </summary>
+        Thread pollThread;
+        /// <summary>
         /// Ten "CONNECTION LOST" ticks at 3 seconds each means about 30 seconds before giving up.
         /// </summary>
         int retryCount = 10;
@@ -42,10 +46,13 @@ namespace Valtero.Common
             try
             {
                 // Each tick starts a new thread to poll the device, so a slow request does not
-                // block the UI.
-                ThreadStart myProc = new ThreadStart(() => GetResponseFromDevice());
-                Thread testThread = new Thread(myProc);
-                testThread.Start();
+                // block the UI; a poll still running is left to finish first.
+                if (pollThread == null || !pollThread.IsAlive)
+                {
+                    ThreadStart myProc = new ThreadStart(() => GetResponseFromDevice());
+                    pollThread = new Thread(myProc);
+                    pollThread.Start();
+                }
 
                 try
                 {
@@ -70,9 +77,22 @@ namespace Valtero.Common
                         // once.
                         timer.Tick -= new EventHandler(Timer_Tick);
                         timer.Stop();
+
+                        // A failed device ends too, so the summary still appears after the last one.
+                        firmwareUpdate.successCount--;
+
+                        if (firmwareUpdate.successCount == 0)
+                        {
+                            firmwareUpdate.progressbarFirmwareUpdate.IsIndeterminate = false;
+                            vbUtil.ShowMessageBoxOk(Valtero.Properties.Resources.Firmware_UpdateCompleted, Valtero.Properties.Resources.Firmware_DialogMessageTitle);
+                            firmwareUpdate.textblockConsoleOutput.ScrollToEnd();
+                            firmwareUpdate.textblockConsoleOutput.AppendText(Valtero.Properties.Resources.Firmware_UpdateCompleted + "\n");
+                        }
                     }
                     else if (res == "Please wait...")
                     {
+                        // The device answered, so the count of losses starts again.
+                        retryCount = 10;
                     }
                     else if (res == "DONE. Rebooting...")
                     {
@@ -104,8 +124,8 @@ namespace Valtero.Common
                         System.Console.WriteLine("{0} : {1}", selectedDevice._ipAddress, Valtero.Properties.Resources.Firmware_CannotReachToDevice);
                         firmwareUpdate.textblockConsoleOutput.ScrollToEnd();　//一番最後って表示。
                         firmwareUpdate.textblockConsoleOutput.AppendText(selectedDevice._ipAddress + " : " + Valtero.Properties.Resources.Firmware_CannotReachToDevice + "\n");
-                        // Only consecutive-looking losses are counted; any other status leaves
-                        // retryCount unchanged.
+                        // Only consecutive losses are counted; a "Please wait..." answer resets
+                        // retryCount.
                         retryCount--;
 
                         if (retryCount == 0)
@@ -150,7 +170,7 @@ namespace Valtero.Common
             {
                 VbUtil vbUtil = new VbUtil();
 
-                Ping ping = new Ping();
+                using Ping ping = new Ping();
 
                 //Pingを飛ばす
                 PingReply reply = ping.Send(selectedDevice._ipAddress);
@@ -162,9 +182,8 @@ namespace Valtero.Common
                     // not served from a cache.
                     long unixTimestamp = (long)(DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1, 0, 0, 0))).TotalSeconds;
                     WebRequest req = WebRequest.Create("http://" + selectedDevice._ipAddress + "/update_fw_result.txt?timestamp=" + unixTimestamp);
-                    // The response and reader are never disposed.
-                    WebResponse res = req.GetResponse();
-                    System.IO.StreamReader sr = new System.IO.StreamReader(res.GetResponseStream());
+                    using WebResponse res = req.GetResponse();
+                    using System.IO.StreamReader sr = new System.IO.StreamReader(res.GetResponseStream());
                     // Trim removes the trailing newline so the exact status comparisons in
                     // Timer_Tick match.
                     this.res = sr.ReadToEnd().Trim();

@@ -51,8 +51,16 @@ namespace Valtero.Common
         /// <summary>選択された端末にファームウェアファイルを送信する。</summary>
         private void UploadFilesToRemoteUrl()
         {
-            // The response text returned by the upload is discarded here.
-            UploadFilesToRemoteUrl(url: "http://" + selectedDevice._ipAddress + "/cgi-bin/astfwup.cgi", file: FirmwareFile);
+            // The response text returned by the upload is discarded here. A file or connection
+            // error is logged, as a WebException is, instead of ending the program.
+            try
+            {
+                UploadFilesToRemoteUrl(url: "http://" + selectedDevice._ipAddress + "/cgi-bin/astfwup.cgi", file: FirmwareFile);
+            }
+            catch (IOException ex)
+            {
+                System.Console.WriteLine(ex.ToString());
+            }
         }
 
 

@@ -208,8 +208,7 @@ namespace Valtero.DeviceControl
 
             //  Json送信の際に\0を削除しないとデコードの際に失敗により黒画面になる
             int index = _firmwareVersion.IndexOf('\0');
-            // A '\0' at index 0 is not stripped, because only a positive index is cut.
-            if (index > 0)
+            if (index >= 0)
             {
                 _firmwareVersion = _firmwareVersion.Substring(0, index);
             }

@@ -52,12 +52,15 @@ namespace Valtero.Util
             /// レジストリが無かったら初期値を返す(単独実行モード)
             if (registrySubKey == null)
             {
+                registryRootKey.Dispose();
                 return ApplicationType.STAND_ALONE;
             }
             
             // A value stored as something other than a string makes this cast throw an
             // InvalidCastException.
             string registryString = (string)registrySubKey.GetValue("ApplicationMode");
+            registrySubKey.Dispose();
+            registryRootKey.Dispose();
 
             if (registryString == null)
             {

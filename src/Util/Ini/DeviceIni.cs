@@ -71,9 +71,9 @@ namespace Valtero.Util.Ini
             ini.IniWriteValue(section, "OsdEnable_" + index, device._osdEnable.ToString());
             ini.IniWriteValue(section, "SourceIp_" + index, device._sourceIp);
             ini.IniWriteValue(section, "Status_" + index, device._state);
-            // A null icon, or one whose text is empty, is saved as "". Otherwise AbsolutePath is
-            // saved, which escapes spaces as "%20"; IniReadValue turns these back into spaces.
-            // AbsolutePath throws for a relative Uri.
+            // A null icon, or one whose text is empty, is saved as "". Otherwise the Uri's
+            // original text is saved, so a path, a packaged resource or a relative Uri loads back
+            // as it was given.
             if (device._icon != null)
             {
                 if (device._icon.ToString() == "")
@@ -82,7 +82,7 @@ namespace Valtero.Util.Ini
                 }
                 else
                 {
-                    ini.IniWriteValue(section, "Icon_" + index, device._icon.AbsolutePath.ToString());
+                    ini.IniWriteValue(section, "Icon_" + index, device._icon.OriginalString);
                 }
             }
             else
