@@ -33,8 +33,6 @@ namespace Valtero
 
 		private FastInputDefence _fastInputDefence;
 
-		private int test = 0;
-
 		public UdpPacket _udp { get; set; }
 
 		public bool _isMute { get; set; }
@@ -57,14 +55,14 @@ namespace Valtero
 			DeviceIni deviceIni = new DeviceIni(DefaultInformation._iniPath + applicationTypeControl.GetDevicesIniFileName());
 			this._allDeviceDataList = deviceIni.LoadAllDeviceDataList();
 			IniFile iniFile = new IniFile(DefaultInformation._iniPath + applicationTypeControl.GetDetailSettingIniFileName());
-			string text = iniFile.IniReadValue("Setting", "SelectedIpAddress");
+			string selectedIpAddress = iniFile.IniReadValue("Setting", "SelectedIpAddress");
 			this._udp = new UdpPacket();
 			// An empty address is passed when the setting is missing from the ini file.
-			if (text == null)
+			if (selectedIpAddress == null)
 			{
-				text = "";
+				selectedIpAddress = "";
 			}
-			this._udp.InitUdpSocket(text);
+			this._udp.InitUdpSocket(selectedIpAddress);
 			this._udp.SetCallBackNext(new CallbackNext(this.CallbackNext));
 			this._udp.PacketReceive();
 			// The broadcast request is sent after the receive loop is started, so replies are not
@@ -118,7 +116,7 @@ namespace Valtero
 					{
 						deviceDataList = this._allDeviceDataList._otherClassroomsOutput;
 					}
-					bool flag = false;
+					bool isStateChanged = false;
 					// The UI thread changes these lists, so a copy taken there is walked.
 					foreach (DeviceData deviceData in base.Dispatcher.Invoke(() => deviceDataList.ToList()))
 					{
@@ -132,7 +130,7 @@ namespace Valtero
 								// state, not on every ping.
 								if (deviceData._isDisconnected)
 								{
-									flag = true;
+									isStateChanged = true;
 								}
 								deviceData._isDisconnected = false;
 								deviceData._state = Properties.Resources.Setting_On;
@@ -141,7 +139,7 @@ namespace Valtero
 							{
 								if (!deviceData._isDisconnected)
 								{
-									flag = true;
+									isStateChanged = true;
 								}
 								deviceData._isDisconnected = true;
 								deviceData._state = Properties.Resources.Setting_Off;
@@ -152,7 +150,7 @@ namespace Valtero
 						}
 					}
 					// This runs on the ping thread, not the UI thread.
-					if (flag && this._settingWindow != null)
+					if (isStateChanged && this._settingWindow != null)
 					{
 						this._settingWindow.RefreshDeviceList();
 					}
@@ -167,8 +165,8 @@ namespace Valtero
 			this._applicationType = applicationTypeControl.GetApplicationType();
 			IniFile iniFile = new IniFile(DefaultInformation._iniPath + applicationTypeControl.GetDetailSettingIniFileName());
 			this.SetUiByApplicationType(this._applicationType);
-			string text = iniFile.IniReadValue("Setting", "IsIntegrate").ToLower();
-			this._isIntegrate = vbUtil.StringToBool(text);
+			string isIntegrateText = iniFile.IniReadValue("Setting", "IsIntegrate").ToLower();
+			this._isIntegrate = vbUtil.StringToBool(isIntegrateText);
 			this.SetIntegrateImage(this._isIntegrate);
 			this.DrawDeviceList();
 			this.RefreshDeviceControl();
@@ -177,8 +175,8 @@ namespace Valtero
 			vbUtil.CreateFolder(DefaultInformation._iniPath);
 			// Replaces the ArrowManager made in the constructor on the same canvas.
 			this._arrowManager = new ArrowManager(this.Canvas);
-			string text2 = iniFile.IniReadValue("Setting", "IsMute").ToLower();
-			this._isMute = vbUtil.StringToBool(text2);
+			string isMuteText = iniFile.IniReadValue("Setting", "IsMute").ToLower();
+			this._isMute = vbUtil.StringToBool(isMuteText);
 			DeviceCommand deviceCommand = new DeviceCommand();
 			// The saved mute state is sent again on every start so the devices match the button.
 			deviceCommand.SendMuteMessage(this._isMute, this._udp);
@@ -245,18 +243,18 @@ namespace Valtero
 
 		private void SetSchoolName()
 		{
-			string text = "DefaultSchoolName";
+			string missingSchoolName = "DefaultSchoolName";
 			ApplicationTypeControl applicationTypeControl = new ApplicationTypeControl();
 			IniFile iniFile = new IniFile(DefaultInformation._iniPath + applicationTypeControl.GetDetailSettingIniFileName());
-			string text2 = iniFile.IniReadValue("Setting", "SchoolName", text);
+			string schoolName = iniFile.IniReadValue("Setting", "SchoolName", missingSchoolName);
 			// The key is missing when the sentinel comes back, so the localized default is written
 			// back to the ini file.
-			if (text2 == text)
+			if (schoolName == missingSchoolName)
 			{
-				text2 = Properties.Resources.DefaultSchoolName;
-				iniFile.IniWriteValue("Setting", "SchoolName", text2);
+				schoolName = Properties.Resources.DefaultSchoolName;
+				iniFile.IniWriteValue("Setting", "SchoolName", schoolName);
 			}
-			this.TextBlockSchoolName.Text = text2;
+			this.TextBlockSchoolName.Text = schoolName;
 		}
 
 		private void ButtonClose_Click(object sender, RoutedEventArgs e)
@@ -290,24 +288,19 @@ namespace Valtero
 				break;
 			case "RESPONSE_IPDC_PAIRING_NETWORK_INFO":
 				break;
-			default:
-				switch (command)
-				{
-				case "RESPONSE_GET_EDID_INFO":
-				case "RESPONSE_GET_EDID":
-					this.SetEdidData(convertReceiveData);
-					break;
-				case "RESPONSE_SET_EDID_INFO":
-				case "RESPONSE_SET_DEFAULT_HDMI_INFO":
-				case "RESPONSE_SET_CUSTOM_EDID":
-				case "RESPONSE_SET_DEFAULT_EDID_HDMI_2K":
-				case "RESPONSE_SET_DEFAULT_EDID_HDMI_4K":
-					resultMessage.SetEdidResult(convertReceiveData);
-					break;
-				case "RESPONSE_GET_DELAY_BEFORE_DISPLAY_GOES_TO_POWER_SAVING":
-					this.SyncPowerSaveSecond(convertReceiveData);
-					break;
-				}
+			case "RESPONSE_GET_EDID_INFO":
+			case "RESPONSE_GET_EDID":
+				this.SetEdidData(convertReceiveData);
+				break;
+			case "RESPONSE_SET_EDID_INFO":
+			case "RESPONSE_SET_DEFAULT_HDMI_INFO":
+			case "RESPONSE_SET_CUSTOM_EDID":
+			case "RESPONSE_SET_DEFAULT_EDID_HDMI_2K":
+			case "RESPONSE_SET_DEFAULT_EDID_HDMI_4K":
+				resultMessage.SetEdidResult(convertReceiveData);
+				break;
+			case "RESPONSE_GET_DELAY_BEFORE_DISPLAY_GOES_TO_POWER_SAVING":
+				this.SyncPowerSaveSecond(convertReceiveData);
 				break;
 			}
 			// Network-info replies are left out of the console log because many arrive after each
@@ -325,74 +318,74 @@ namespace Valtero
 		{
 			DeviceData deviceData = new DeviceData(convertReceiveData._data);
 			DeviceDataList deviceDataList = new DeviceDataList();
-			DeviceDataList deviceDataList2;
+			DeviceDataList searchDeviceDataList;
 			// A "Host" reply is counted as an input device; anything else is counted as an output.
 			if (deviceData._deviceType != "Host")
 			{
-				foreach (DeviceData item in this._allDeviceDataList._searchOutput)
+				foreach (DeviceData device in this._allDeviceDataList._searchOutput)
 				{
-					deviceDataList.Add(item);
+					deviceDataList.Add(device);
 				}
-				foreach (DeviceData item2 in this._allDeviceDataList._output)
+				foreach (DeviceData device in this._allDeviceDataList._output)
 				{
-					deviceDataList.Add(item2);
+					deviceDataList.Add(device);
 				}
-				foreach (DeviceData item3 in this._allDeviceDataList._studentOutput)
+				foreach (DeviceData device in this._allDeviceDataList._studentOutput)
 				{
-					deviceDataList.Add(item3);
+					deviceDataList.Add(device);
 				}
-				foreach (DeviceData item4 in this._allDeviceDataList._otherClassroomsOutput)
+				foreach (DeviceData device in this._allDeviceDataList._otherClassroomsOutput)
 				{
-					deviceDataList.Add(item4);
+					deviceDataList.Add(device);
 				}
-				deviceDataList2 = this._allDeviceDataList._searchOutput;
+				searchDeviceDataList = this._allDeviceDataList._searchOutput;
 			}
 			else
 			{
-				foreach (DeviceData item5 in this._allDeviceDataList._searchInput)
+				foreach (DeviceData device in this._allDeviceDataList._searchInput)
 				{
-					deviceDataList.Add(item5);
+					deviceDataList.Add(device);
 				}
-				foreach (DeviceData item6 in this._allDeviceDataList._input)
+				foreach (DeviceData device in this._allDeviceDataList._input)
 				{
-					deviceDataList.Add(item6);
+					deviceDataList.Add(device);
 				}
-				deviceDataList2 = this._allDeviceDataList._searchInput;
+				searchDeviceDataList = this._allDeviceDataList._searchInput;
 			}
-			PanelWindow.MyDelegate method = delegate ()
+			MyDelegate method = delegate ()
 			{
 				// The lookup covers every list of the same kind, so a device that is already known
 				// in any of them is not added again; for a known device only its firmware version
 				// is refreshed.
-				DeviceData deviceData2 = (from w in deviceDataList
+				DeviceData knownDevice = (from w in deviceDataList
 				where w._serialNumber == deviceData._serialNumber
-				select w).FirstOrDefault<DeviceData>();
-				if (deviceData2 == null)
+				select w).FirstOrDefault();
+				if (knownDevice == null)
 				{
 					// The number is taken from the count before insert, so it shows arrival order,
 					// while the list itself is kept sorted by serial number.
-					deviceData._no = deviceDataList2.Count<DeviceData>() + 1 + ".";
-					int num2 = -1;
-					for (int i = 0; i < deviceDataList2.Count; i++)
+					deviceData._no = searchDeviceDataList.Count() + 1 + ".";
+					int insertIndex = -1;
+					for (int i = 0; i < searchDeviceDataList.Count; i++)
 					{
 						// Finds the first entry whose serial sorts at or after the new one, which
 						// keeps the list in serial order; if none is found the device is appended
 						// at the end.
-						if (string.Compare(deviceDataList2[i]._serialNumber, deviceData._serialNumber) >= 0)
+						if (string.Compare(searchDeviceDataList[i]._serialNumber, deviceData._serialNumber) >= 0)
 						{
-							num2 = i;
+							insertIndex = i;
 							break;
 						}
 					}
-					if (num2 < 0)
+					if (insertIndex < 0)
 					{
-						num2 = deviceDataList2.Count;
+						insertIndex = searchDeviceDataList.Count;
 					}
-					deviceDataList2.Insert(num2, deviceData);
+					searchDeviceDataList.Insert(insertIndex, deviceData);
 				}
-				else if (deviceData2 != null)
+				else
 				{
-					deviceData2._firmwareVersion = deviceData._firmwareVersion;
+					knownDevice._firmwareVersion = deviceData._firmwareVersion;
 				}
 			};
 			// The lists are bound to the UI, so the change is made on the dispatcher thread rather
@@ -403,27 +396,27 @@ namespace Valtero
 		private void SyncPowerSaveSecond(ConvertReceiveData convertReceiveData)
 		{
 			DeviceDataList deviceDataList = new DeviceDataList();
-			foreach (DeviceData item in this._allDeviceDataList._searchOutput)
+			foreach (DeviceData device in this._allDeviceDataList._searchOutput)
 			{
-				deviceDataList.Add(item);
+				deviceDataList.Add(device);
 			}
-			foreach (DeviceData item2 in this._allDeviceDataList._output)
+			foreach (DeviceData device in this._allDeviceDataList._output)
 			{
-				deviceDataList.Add(item2);
+				deviceDataList.Add(device);
 			}
-			foreach (DeviceData item3 in this._allDeviceDataList._studentOutput)
+			foreach (DeviceData device in this._allDeviceDataList._studentOutput)
 			{
-				deviceDataList.Add(item3);
+				deviceDataList.Add(device);
 			}
-			foreach (DeviceData item4 in this._allDeviceDataList._otherClassroomsOutput)
+			foreach (DeviceData device in this._allDeviceDataList._otherClassroomsOutput)
 			{
-				deviceDataList.Add(item4);
+				deviceDataList.Add(device);
 			}
 			// The reply is matched to an output device by its sender IP address; a reply from an
 			// unknown sender is dropped.
 			DeviceData deviceData = (from w in deviceDataList
 			where w._ipAddress == convertReceiveData._sender
-			select w).FirstOrDefault<DeviceData>();
+			select w).FirstOrDefault();
 			if (deviceData != null)
 			{
 				deviceData._powerSaveSecond = convertReceiveData._data;
@@ -432,7 +425,7 @@ namespace Valtero
 
 		private void SetEdidData(ConvertReceiveData convertReceiveData)
 		{
-			PanelWindow.MyDelegate method = delegate ()
+			MyDelegate method = delegate ()
 			{
 				if (this._textBoxEdidData != null)
 				{
@@ -454,13 +447,13 @@ namespace Valtero
 			password.ShowDialog();
 			bool? dialogResult = password.DialogResult;
 			// Shows the setting window unless the password dialog returned false explicitly.
-			if (!((!dialogResult.GetValueOrDefault()) & (dialogResult != null)))
+			if (dialogResult != false)
 			{
 				SettingWindow settingWindow = new SettingWindow(this);
 				this._settingWindow = settingWindow;
 				settingWindow.ShowDialog();
 				dialogResult = settingWindow.DialogResult;
-				if ((dialogResult.GetValueOrDefault()) & (dialogResult != null))
+				if (dialogResult == true)
 				{
 					this._allDeviceDataList._input = settingWindow._inputDeviceDataList;
 					this._allDeviceDataList._output = settingWindow._outputDeviceDataList;
@@ -560,63 +553,63 @@ namespace Valtero
 			// depends only on the current lists and mode.
 			this._allDeviceDataList._allOutput.Clear();
 			DeviceDataList allOutput = this._allDeviceDataList._allOutput;
-			foreach (DeviceData item in this._allDeviceDataList._output)
+			foreach (DeviceData outputDevice in this._allDeviceDataList._output)
 			{
-				allOutput.Add(item);
+				allOutput.Add(outputDevice);
 			}
 			if (!this._isIntegrate)
 			{
-				int num = 0;
+				int groupCount = 0;
 				foreach (DeviceData device in this._allDeviceDataList._studentOutput)
 				{
 					// In standalone mode each distinct group name gets one row, copied from its
 					// first member.
 					if (!(from w in allOutput
 					where w._groupName == device._groupName
-					select w).Any<DeviceData>())
+					select w).Any())
 					{
 						DeviceData deviceData = new DeviceData();
 						deviceData.SetDeviceData(device);
 						deviceData._operationType = OperationType.STUDENT_GROUP;
 						deviceData._icon = device._icon;
 						allOutput.Add(deviceData);
-						num++;
+						groupCount++;
 					}
 				}
 				// When there is only one group, its row is renamed to the centre monitor.
-				if (num == 1)
+				if (groupCount == 1)
 				{
-					allOutput.Last<DeviceData>()._deviceName = Properties.Resources.Setting_CenterMonitor;
+					allOutput.Last()._deviceName = Properties.Resources.Setting_CenterMonitor;
 				}
 			}
 			else
 			{
-				List<DeviceData> list = this._allDeviceDataList._studentOutput.ToList<DeviceData>();
-				List<DeviceData> source = this._allDeviceDataList._otherClassroomsOutput.ToList<DeviceData>();
-				foreach (DeviceData item2 in source)
+				List<DeviceData> groupDevices = this._allDeviceDataList._studentOutput.ToList();
+				List<DeviceData> otherClassroomsDevices = this._allDeviceDataList._otherClassroomsOutput.ToList();
+				foreach (DeviceData otherClassroomsDevice in otherClassroomsDevices)
 				{
-					list.Add(item2);
+					groupDevices.Add(otherClassroomsDevice);
 				}
 				// In integrate mode a single group row covers all student and other-classroom
 				// displays; there is no row when both lists are empty.
-				if (list.Count<DeviceData>() > 0)
+				if (groupDevices.Count() > 0)
 				{
-					DeviceData deviceData2 = list[0];
-					DeviceData deviceData3 = new DeviceData();
-					deviceData3.SetDeviceData(deviceData2);
-					deviceData3._operationType = OperationType.STUDENT_GROUP;
-					deviceData3._deviceName = Properties.Resources.Setting_CenterMonitor;
-					allOutput.Add(deviceData3);
+					DeviceData firstDevice = groupDevices[0];
+					DeviceData groupData = new DeviceData();
+					groupData.SetDeviceData(firstDevice);
+					groupData._operationType = OperationType.STUDENT_GROUP;
+					groupData._deviceName = Properties.Resources.Setting_CenterMonitor;
+					allOutput.Add(groupData);
 				}
 			}
-			DeviceData deviceData4 = new DeviceData();
-			deviceData4._deviceName = "All";
-			string str = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
-			deviceData4._icon = new Uri(str + "\\Images\\all_icon\\all.png", UriKind.RelativeOrAbsolute);
-			deviceData4._operationType = OperationType.ALL;
+			DeviceData allData = new DeviceData();
+			allData._deviceName = "All";
+			string folderPath = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+			allData._icon = new Uri(folderPath + "\\Images\\all_icon\\all.png", UriKind.RelativeOrAbsolute);
+			allData._operationType = OperationType.ALL;
 			// "All" always sits at index 0; OutputDeviceListBoxItem_MouseClick relies on this when
 			// it selects index 0.
-			allOutput.Insert(0, deviceData4);
+			allOutput.Insert(0, allData);
 			this.OutputDeviceListBox.ItemsSource = allOutput;
 			this.OutputDeviceListBox.Items.Refresh();
 		}
@@ -627,37 +620,37 @@ namespace Valtero
 		/// </summary>
 		private void SetAllSourceIp()
 		{
-			bool flag = true;
-			string text = null;
+			bool isSameSource = true;
+			string allSourceIp = null;
 			foreach (object obj in this.OutputDeviceListBox.Items)
 			{
 				DeviceData deviceData = obj as DeviceData;
 				if (deviceData._operationType != OperationType.ALL)
 				{
-					if (text == null)
+					if (allSourceIp == null)
 					{
-						text = deviceData._sourceIp;
+						allSourceIp = deviceData._sourceIp;
 					}
 					else if (deviceData._sourceIp == "")
 					{
-						flag = false;
+						isSameSource = false;
 					}
-					else if (deviceData._sourceIp != text)
+					else if (deviceData._sourceIp != allSourceIp)
 					{
-						flag = false;
+						isSameSource = false;
 					}
 				}
 			}
-			if (!flag)
+			if (!isSameSource)
 			{
-				text = "";
+				allSourceIp = "";
 			}
-			foreach (object obj2 in this.OutputDeviceListBox.Items)
+			foreach (object obj in this.OutputDeviceListBox.Items)
 			{
-				DeviceData deviceData2 = obj2 as DeviceData;
-				if (deviceData2._operationType == OperationType.ALL)
+				DeviceData deviceData = obj as DeviceData;
+				if (deviceData._operationType == OperationType.ALL)
 				{
-					deviceData2._sourceIp = text;
+					deviceData._sourceIp = allSourceIp;
 				}
 			}
 		}
@@ -674,28 +667,28 @@ namespace Valtero
 			}
 			// When integrate mode starts, the first student display that has a source hands that
 			// source to every group row and every member.
-			DeviceData deviceData2 = (from w in this._allDeviceDataList._studentOutput
+			DeviceData sourceDevice = (from w in this._allDeviceDataList._studentOutput
 			where w._sourceIp != ""
-			select w).FirstOrDefault<DeviceData>();
-			if (deviceData2 == null)
+			select w).FirstOrDefault();
+			if (sourceDevice == null)
 			{
 				return;
 			}
 			foreach (object obj in this.OutputDeviceListBox.Items)
 			{
-				DeviceData deviceData3 = obj as DeviceData;
-				if (deviceData3._operationType == OperationType.STUDENT_GROUP)
+				DeviceData groupData = obj as DeviceData;
+				if (groupData._operationType == OperationType.STUDENT_GROUP)
 				{
-					deviceData3._sourceIp = deviceData2._sourceIp;
+					groupData._sourceIp = sourceDevice._sourceIp;
 				}
 			}
-			foreach (DeviceData deviceData4 in this._allDeviceDataList._studentOutput)
+			foreach (DeviceData deviceData in this._allDeviceDataList._studentOutput)
 			{
-				deviceData4._sourceIp = deviceData2._sourceIp;
+				deviceData._sourceIp = sourceDevice._sourceIp;
 			}
-			foreach (DeviceData deviceData5 in this._allDeviceDataList._otherClassroomsOutput)
+			foreach (DeviceData deviceData in this._allDeviceDataList._otherClassroomsOutput)
 			{
-				deviceData5._sourceIp = deviceData2._sourceIp;
+				deviceData._sourceIp = sourceDevice._sourceIp;
 			}
 		}
 
@@ -721,13 +714,13 @@ namespace Valtero
 						}
 						// In integrate mode a group change is copied to every student and
 						// other-classroom display.
-						foreach (DeviceData deviceData in this._allDeviceDataList._studentOutput.ToList<DeviceData>())
+						foreach (DeviceData deviceData in this._allDeviceDataList._studentOutput.ToList())
 						{
 							deviceData._sourceIp = destinationDevice._sourceIp;
 						}
-						foreach (DeviceData deviceData2 in this._allDeviceDataList._otherClassroomsOutput.ToList<DeviceData>())
+						foreach (DeviceData deviceData in this._allDeviceDataList._otherClassroomsOutput.ToList())
 						{
-							deviceData2._sourceIp = destinationDevice._sourceIp;
+							deviceData._sourceIp = destinationDevice._sourceIp;
 						}
 						return;
 					}
@@ -741,11 +734,11 @@ namespace Valtero
 					}
 					// In standalone mode the change is copied only to the members of the same
 					// group.
-					foreach (DeviceData deviceData3 in (from w in this._allDeviceDataList._studentOutput
+					foreach (DeviceData deviceData in (from w in this._allDeviceDataList._studentOutput
 					where w._groupName == destinationDevice._groupName
-					select w).ToList<DeviceData>())
+					select w).ToList())
 					{
-						deviceData3._sourceIp = destinationDevice._sourceIp;
+						deviceData._sourceIp = destinationDevice._sourceIp;
 					}
 					return;
 				}
@@ -826,8 +819,8 @@ namespace Valtero
 			// change the collection during the loop.
 			foreach (object obj in new ArrayList(this.OutputDeviceListBox.SelectedItems))
 			{
-				DeviceData deviceData2 = obj as DeviceData;
-				if (deviceData2._operationType == OperationType.ALL)
+				DeviceData selectedData = obj as DeviceData;
+				if (selectedData._operationType == OperationType.ALL)
 				{
 					this.OutputDeviceListBox.SelectedItems.Remove(obj);
 				}
@@ -863,24 +856,24 @@ namespace Valtero
 
 		private void RedrawDeivceIconSizeAndBorder()
 		{
-			bool flag = false;
+			bool isWide = false;
 			// Wide tiles are used only when both lists have fewer than 5 items.
 			if (this.InputDeviceListBox.Items.Count < 5 && this.OutputDeviceListBox.Items.Count < 5)
 			{
-				flag = true;
+				isWide = true;
 			}
-			int num = 12;
+			int fontSize = 12;
 			VbUtil vbUtil = new VbUtil();
 			if (vbUtil.GetWindowVersion() == 7)
 			{
-				num = 10;
+				fontSize = 10;
 			}
 			foreach (object obj in this.InputDeviceListBox.Items)
 			{
 				DeviceData deviceData = obj as DeviceData;
 				deviceData._borderColor = "White";
 				deviceData._backgroundColor = "White";
-				if (flag)
+				if (isWide)
 				{
 					deviceData._widthSize = 179;
 				}
@@ -888,41 +881,41 @@ namespace Valtero
 				{
 					deviceData._widthSize = 65;
 				}
-				deviceData._panelFontSize = num;
+				deviceData._panelFontSize = fontSize;
 			}
-			foreach (object obj2 in this.OutputDeviceListBox.Items)
+			foreach (object obj in this.OutputDeviceListBox.Items)
 			{
-				DeviceData deviceData2 = obj2 as DeviceData;
-				deviceData2._borderColor = "White";
-				deviceData2._backgroundColor = "White";
-				if (deviceData2._operationType == OperationType.ALL)
+				DeviceData outputDevice = obj as DeviceData;
+				outputDevice._borderColor = "White";
+				outputDevice._backgroundColor = "White";
+				if (outputDevice._operationType == OperationType.ALL)
 				{
-					deviceData2._borderColor = "#273238";
-					deviceData2._backgroundColor = "#273238";
+					outputDevice._borderColor = "#273238";
+					outputDevice._backgroundColor = "#273238";
 				}
-				if (flag)
+				if (isWide)
 				{
-					deviceData2._widthSize = 179;
+					outputDevice._widthSize = 179;
 				}
 				else
 				{
-					deviceData2._widthSize = 65;
+					outputDevice._widthSize = 65;
 				}
-				deviceData2._panelFontSize = num;
-				if (deviceData2._sourceIp != null && !(deviceData2._sourceIp == ""))
+				outputDevice._panelFontSize = fontSize;
+				if (outputDevice._sourceIp != null && !(outputDevice._sourceIp == ""))
 				{
-					DeviceDataList source = this.InputDeviceListBox.ItemsSource as DeviceDataList;
-					DeviceData deviceData3 = (from w in source
-					where w._ipAddress == deviceData2._sourceIp
-					select w).FirstOrDefault<DeviceData>();
-					if (deviceData3 != null)
+					DeviceDataList inputDeviceDataList = this.InputDeviceListBox.ItemsSource as DeviceDataList;
+					DeviceData sourceDevice = (from w in inputDeviceDataList
+					where w._ipAddress == outputDevice._sourceIp
+					select w).FirstOrDefault();
+					if (sourceDevice != null)
 					{
 						// An input and the outputs it feeds share the colour picked by the input's
 						// list index.
-						int num2 = this.InputDeviceListBox.Items.IndexOf(deviceData3);
-						DeviceData deviceData4 = this.InputDeviceListBox.Items[num2] as DeviceData;
-						deviceData4._borderColor = ColorSelector.GetIndexColor(num2).ToString();
-						deviceData2._borderColor = deviceData4._borderColor;
+						int sourceIndex = this.InputDeviceListBox.Items.IndexOf(sourceDevice);
+						DeviceData sourceData = this.InputDeviceListBox.Items[sourceIndex] as DeviceData;
+						sourceData._borderColor = ColorSelector.GetIndexColor(sourceIndex).ToString();
+						outputDevice._borderColor = sourceData._borderColor;
 					}
 				}
 			}
@@ -939,31 +932,31 @@ namespace Valtero
 				DeviceData deviceData = obj as DeviceData;
 				if (deviceData._sourceIp != null && !(deviceData._sourceIp == ""))
 				{
-					DeviceDataList source = this.InputDeviceListBox.ItemsSource as DeviceDataList;
-					DeviceData deviceData2 = (from w in source
+					DeviceDataList inputDeviceDataList = this.InputDeviceListBox.ItemsSource as DeviceDataList;
+					DeviceData sourceDevice = (from w in inputDeviceDataList
 					where w._ipAddress == deviceData._sourceIp
-					select w).FirstOrDefault<DeviceData>();
-					if (deviceData2 != null)
+					select w).FirstOrDefault();
+					if (sourceDevice != null)
 					{
-						int num = this.InputDeviceListBox.Items.IndexOf(deviceData2);
+						int sourceIndex = this.InputDeviceListBox.Items.IndexOf(sourceDevice);
 						// Containers are only available for items that have been laid out, which
 						// is why the layout is updated before arrows are drawn.
-						FrameworkElement frameworkElement = this.InputDeviceListBox.ItemContainerGenerator.ContainerFromItem(deviceData2) as FrameworkElement;
-						FrameworkElement frameworkElement2 = this.OutputDeviceListBox.ItemContainerGenerator.ContainerFromItem(deviceData) as FrameworkElement;
-						Point point = frameworkElement.TransformToAncestor(this).Transform(new Point(0.0, 0.0));
-						double num2 = (double)frameworkElement.GetValue(FrameworkElement.ActualWidthProperty);
-						double num3 = (double)frameworkElement.GetValue(FrameworkElement.ActualHeightProperty);
-						point.X += num2 / 2.0;
+						FrameworkElement sourceElement = this.InputDeviceListBox.ItemContainerGenerator.ContainerFromItem(sourceDevice) as FrameworkElement;
+						FrameworkElement destinationElement = this.OutputDeviceListBox.ItemContainerGenerator.ContainerFromItem(deviceData) as FrameworkElement;
+						Point startPoint = sourceElement.TransformToAncestor(this).Transform(new Point(0.0, 0.0));
+						double sourceWidth = (double)sourceElement.GetValue(FrameworkElement.ActualWidthProperty);
+						double sourceHeight = (double)sourceElement.GetValue(FrameworkElement.ActualHeightProperty);
+						startPoint.X += sourceWidth / 2.0;
 						// The arrow runs from the bottom centre of the input (2 px above its edge)
 						// to the top centre of the output.
-						point.Y += num3 - 2.0;
-						Point point2 = frameworkElement2.TransformToAncestor(this).Transform(new Point(0.0, 0.0));
-						double num4 = (double)frameworkElement2.GetValue(FrameworkElement.ActualWidthProperty);
-						point2.X += num4 / 2.0;
+						startPoint.Y += sourceHeight - 2.0;
+						Point endPoint = destinationElement.TransformToAncestor(this).Transform(new Point(0.0, 0.0));
+						double destinationWidth = (double)destinationElement.GetValue(FrameworkElement.ActualWidthProperty);
+						endPoint.X += destinationWidth / 2.0;
 						ArrowLine arrowLine = new ArrowLine();
-						arrowLine._startPoint = point;
-						arrowLine._endPoint = point2;
-						this._arrowManager.AddArrowLine(arrowLine, num);
+						arrowLine._startPoint = startPoint;
+						arrowLine._endPoint = endPoint;
+						this._arrowManager.AddArrowLine(arrowLine, sourceIndex);
 					}
 				}
 			}
@@ -977,25 +970,25 @@ namespace Valtero
 		private void SendDeviceSetting()
 		{
 			PacketMaker packetMaker = new PacketMaker();
-			bool flag = false;
+			bool isGroupSent = false;
 			foreach (object obj in this.OutputDeviceListBox.Items)
 			{
-				bool flag2 = true;
+				bool hasSource = true;
 				DeviceData deviceData = obj as DeviceData;
 				DeviceDataList deviceDataList = new DeviceDataList();
 				if (deviceData._operationType != OperationType.ALL)
 				{
 					if (deviceData._sourceIp == null || deviceData._sourceIp == "")
 					{
-						flag2 = false;
+						hasSource = false;
 					}
-					DeviceDataList source = this.InputDeviceListBox.ItemsSource as DeviceDataList;
-					DeviceData deviceData2 = (from w in source
+					DeviceDataList inputDeviceDataList = this.InputDeviceListBox.ItemsSource as DeviceDataList;
+					DeviceData sourceDevice = (from w in inputDeviceDataList
 					where w._ipAddress == deviceData._sourceIp
-					select w).FirstOrDefault<DeviceData>();
-					if (deviceData2 == null)
+					select w).FirstOrDefault();
+					if (sourceDevice == null)
 					{
-						flag2 = false;
+						hasSource = false;
 					}
 					if (deviceData._operationType == OperationType.DEVICE)
 					{
@@ -1008,63 +1001,63 @@ namespace Valtero
 							// In integrate mode all student and other-classroom displays form one
 							// group, so only the first STUDENT_GROUP entry sends packets and later
 							// entries are skipped.
-							if (flag)
+							if (isGroupSent)
 							{
 								continue;
 							}
-							flag = true;
-							foreach (DeviceData item in this._allDeviceDataList._studentOutput.ToList<DeviceData>())
+							isGroupSent = true;
+							foreach (DeviceData device in this._allDeviceDataList._studentOutput.ToList())
 							{
-								deviceDataList.Add(item);
+								deviceDataList.Add(device);
 							}
-							foreach (DeviceData item2 in this._allDeviceDataList._otherClassroomsOutput.ToList<DeviceData>())
+							foreach (DeviceData device in this._allDeviceDataList._otherClassroomsOutput.ToList())
 							{
-								deviceDataList.Add(item2);
+								deviceDataList.Add(device);
 							}
 						}
 						else
 						{
-							foreach (DeviceData item3 in (from w in this._allDeviceDataList._studentOutput
+							foreach (DeviceData device in (from w in this._allDeviceDataList._studentOutput
 							where w._groupName == deviceData._groupName
-							select w).ToList<DeviceData>())
+							select w).ToList())
 							{
-								deviceDataList.Add(item3);
+								deviceDataList.Add(device);
 							}
 							// Right after a mode change, other-classroom displays are added to
 							// every group so they are sent a command and their current route is
 							// brought back into step.
 							if (this._isChangeIntegrate)
 							{
-								foreach (DeviceData item4 in this._allDeviceDataList._otherClassroomsOutput.ToList<DeviceData>())
+								foreach (DeviceData device in this._allDeviceDataList._otherClassroomsOutput.ToList())
 								{
-									deviceDataList.Add(item4);
+									deviceDataList.Add(device);
 								}
 							}
-							if (!flag)
+							if (!isGroupSent)
 							{
-								flag = true;
+								isGroupSent = true;
 							}
 						}
 					}
-					foreach (DeviceData deviceData3 in deviceDataList)
+					foreach (DeviceData targetDevice in deviceDataList)
 					{
 						// A packet goes out only when the wanted source differs from the last one
 						// sent, so calling this repeatedly sends nothing for routes that have not
 						// changed.
-						if (deviceData3._currentSourceIp != deviceData3._sourceIp)
+						if (targetDevice._currentSourceIp != targetDevice._sourceIp)
 						{
 							// Enabling needs both a set source and a source that is still in the
 							// input list; otherwise the display is disabled and its sent state
 							// cleared to empty.
-							if (flag2 && deviceData3._sourceIp != "")
+							if (hasSource && targetDevice._sourceIp != "")
 							{
-								this._udp.SendPacket(packetMaker.Make(deviceData3._ipAddress, "VW_BASIC_ENABLE", "0/0/0/0/0/0/" + deviceData3._sourceIp));
-								deviceData3._currentSourceIp = deviceData3._sourceIp;
+								this._udp.SendPacket(packetMaker.Make(targetDevice._ipAddress, "VW_BASIC_ENABLE", "0/0/0/0/0/0/" + targetDevice._sourceIp));
+								targetDevice._currentSourceIp = targetDevice._sourceIp;
 							}
 							else
 							{
-								this._udp.SendPacket(packetMaker.Make(deviceData3._ipAddress, "VW_BASIC_DISABLE", ""));
-								deviceData3._currentSourceIp = "";
+								this._udp.SendPacket(packetMaker.Make(targetDevice._ipAddress, "VW_BASIC_DISABLE", ""));
+								targetDevice._currentSourceIp = "";
 							}
 						}
 					}
@@ -1093,17 +1086,17 @@ namespace Valtero
 				DeviceData deviceData = obj as DeviceData;
 				if (deviceData._operationType == OperationType.STUDENT_GROUP)
 				{
-					foreach (DeviceData deviceData2 in this._allDeviceDataList._studentOutput)
+					foreach (DeviceData studentDevice in this._allDeviceDataList._studentOutput)
 					{
-						deviceData2._sourceIp = "";
+						studentDevice._sourceIp = "";
 					}
-					// Other-classroom displays are cleared only on a normal panel in integrate
+					// Other-classroom displays are cleared only on a stand-alone panel in integrate
 					// mode.
 					if (applicationTypeControl.GetApplicationType() == ApplicationTypeControl.ApplicationType.STAND_ALONE && this._isIntegrate)
 					{
-						foreach (DeviceData deviceData3 in this._allDeviceDataList._otherClassroomsOutput)
+						foreach (DeviceData otherClassroomsDevice in this._allDeviceDataList._otherClassroomsOutput)
 						{
-							deviceData3._sourceIp = "";
+							otherClassroomsDevice._sourceIp = "";
 						}
 					}
 					deviceData._sourceIp = "";
