@@ -18,7 +18,7 @@ namespace Valtero
         protected override void OnStartup(StartupEventArgs e)
         {
             VbUtil vbUtil = new VbUtil();
-            vbUtil.SetTestJapaness();
+            vbUtil.SetJapaneseUICulture();
 
             // The named mutex allows only one running instance per session.
             string mutexName = "S600-OP";
@@ -43,7 +43,7 @@ namespace Valtero
                     App.Current.Shutdown();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 App.Current.Shutdown();
             }

@@ -66,7 +66,7 @@ namespace Valtero
         }
 
         /// <summary>
-        /// For the teacher application the search and other-classroom lists are left out; after
+        /// In stand-alone mode the search and other-classroom lists are left out; after
         /// that only entries whose _state equals Setting_On are kept.
         /// </summary>
         public DeviceDataList GetAllDeviceDataListWhereStateOn()
@@ -102,7 +102,7 @@ namespace Valtero
         }
 
         /// <summary>
-        /// Search input is added only for non-teacher applications, ahead of input; inactive
+        /// Search input is added only outside stand-alone mode, ahead of input; inactive
         /// entries are dropped.
         /// </summary>
         public DeviceDataList GetInputDeviceDataList()
@@ -127,7 +127,7 @@ namespace Valtero
 
         /// <summary>
         /// Student output is always included, while search and other-classroom outputs are not
-        /// included for teachers. Inactive entries are dropped.
+        /// included in stand-alone mode. Inactive entries are dropped.
         /// </summary>
         public DeviceDataList GetOutputDeviceDataList()
         {

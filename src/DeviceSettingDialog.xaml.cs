@@ -147,13 +147,13 @@ namespace Valtero
             }
 
             // 変更前入力したデータを一時的に保存する
-            var oldIpMode = "static";
+            var ipMode = "static";
             // Under DHCP the address box is not checked, because it is disabled and the device
             // picks its own address; the mask and gateway must still be valid.
             var vbUtil = new VbUtil();
             if (dhcp.IsChecked == true)
             {
-                oldIpMode = "dhcp";
+                ipMode = "dhcp";
                 if (!vbUtil.CheckValidIpAdress(subnet.Text) || !vbUtil.CheckValidIpAdress(gateway.Text))
                 {
                     vbUtil.ShowMessageBoxOk(Properties.Resources.Setting_EnterValidIp, "");
@@ -179,7 +179,7 @@ namespace Valtero
             if (selectedDevice._ipAddress != ipAddress.Text ||
                 selectedDevice._subnet != subnet.Text ||
                 selectedDevice._gateway != gateway.Text ||
-                selectedDevice._ipMode != oldIpMode)
+                selectedDevice._ipMode != ipMode)
             {
             }
             else
@@ -191,7 +191,7 @@ namespace Valtero
 
             IPAddress parseIp;
 
-            if (IPAddress.TryParse(ipAddress.Text, out parseIp) && oldIpMode == "static")
+            if (IPAddress.TryParse(ipAddress.Text, out parseIp) && ipMode == "static")
             {
                 var duplicateIp =
                 commonData.GetAllDeviceDataListObject().GetAllDeviceDataList().Where(w => w._ipAddress == parseIp.ToString() && w._serialNumber != selectedDevice._serialNumber).Any();
@@ -206,7 +206,7 @@ namespace Valtero
             var udpMaker = new PacketMaker();
             var send = commonData.GetUdp();
             send.SendPacket(udpMaker.Make(selectedDevice._ipAddress, "REQUEST_SET_NETWORK_INFO",
-                oldIpMode + "/null/" + ipAddress.Text + "/" + subnet.Text + "/" + gateway.Text));
+                ipMode + "/null/" + ipAddress.Text + "/" + subnet.Text + "/" + gateway.Text));
 
             //ダイアログの結果をtrueに
             DialogResult = true;

@@ -83,7 +83,7 @@ namespace Valtero
 		private void RunPingCheck()
 		{
 			VbUtil vbUtil = new VbUtil();
-			vbUtil.SetTestJapaness();
+			vbUtil.SetJapaneseUICulture();
 			for (; ; )
 			{
 				Thread.Sleep(5000);

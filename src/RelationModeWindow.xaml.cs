@@ -96,7 +96,7 @@ namespace Valtero
             VbUtil vbUtil = new VbUtil();
             // This thread needs the same setup as the UI thread because Properties.Resources
             // strings are set from here.
-            vbUtil.SetTestJapaness();
+            vbUtil.SetJapaneseUICulture();
 
             while (true)
             {

@@ -206,7 +206,7 @@ namespace Valtero.Util
         /// <summary>
         /// Changes only the calling thread's UI culture; other threads keep theirs.
         /// </summary>
-        public void SetTestJapaness()
+        public void SetJapaneseUICulture()
         {
             Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja-JP");
         }
@@ -272,7 +272,7 @@ namespace Valtero.Util
             string multicastGroup = ini.IniReadValue("Setting", "MulticastGroup", "");
             if (multicastGroup == "" | CheckValidIpAdress(multicastGroup) == false)
             {
-                ini.IniWriteValue("Setting", "MulticastGroup", "225.100.0.0"); ;
+                ini.IniWriteValue("Setting", "MulticastGroup", "225.100.0.0");
             }
 
             string multicastQueryPort = ini.IniReadValue("Setting", "MulticastQueryPort", "");
