@@ -459,8 +459,6 @@ namespace Valtero
             // 連続押下禁止対応
             ButtonDelayController.SetButtonDisableDelayNotDuplicate(sender, 300);
 
-            DeviceDataList searchOutputDeviceList = SearchOutputDeviceList.ItemsSource as DeviceDataList;
-
             // 出力装置設定1 ※シリアルナンバーをキーに検索された装置を抜く
             DeviceDataList outputDeviceList = OutputDeviceList.ItemsSource as DeviceDataList;
 
@@ -519,8 +517,6 @@ namespace Valtero
             // 連続押下禁止対応
             ButtonDelayController.SetButtonDisableDelayNotDuplicate(sender, 300);
 
-            DeviceDataList searchOutputDeviceList = SearchOutputDeviceList.ItemsSource as DeviceDataList;
-
             // 生徒用出力装置設定 ※シリアルナンバーをキーに検索された装置を抜く
             DeviceDataList studentOutputDeviceList = StudentOutputDeviceList.ItemsSource as DeviceDataList;
 
@@ -572,8 +568,6 @@ namespace Valtero
         {
             // 連続押下禁止対応
             ButtonDelayController.SetButtonDisableDelayNotDuplicate(sender, 300);
-
-            DeviceDataList searchOutputDeviceList = SearchOutputDeviceList.ItemsSource as DeviceDataList;
 
             // その他教室出力装置設定 ※シリアルナンバーをキーに検索された装置を抜く
             DeviceDataList otherClassroomsOutputDeviceList = OtherClassroomsOutputDeviceList.ItemsSource as DeviceDataList;

@@ -127,16 +127,7 @@ namespace Valtero.Common
         /// <param name="udp">UDP操作用クラス</param>
         public void SendMuteMessage(bool isMute, UdpPacket udp)
         {
-            CommonData commonData = new CommonData();
             ApplicationTypeControl applicationTypeControl = new ApplicationTypeControl();
-            VbUtil vbUtil = new VbUtil();
-
-            IniFile DetailSettingIni =
-                new IniFile(DefaultInformation._iniPath + applicationTypeControl.GetDetailSettingIniFileName());
-
-            // 強制ミュート状態をbool変換
-            bool centerMonitorForceMute =
-                vbUtil.StringToBool(DetailSettingIni.IniReadValue("Setting", "CenterMonitorForceMute").ToLower(), true);
 
             // ミュート用コマンド
             string muteCommand = "REQUEST_SET_ENABLE_AUDIO";

@@ -41,8 +41,6 @@ namespace Valtero.Common
         /// </summary>
         private void SetComboBox()
         {
-            // panelWindow is not read again in this method.
-            PanelWindow panelWindow = Application.Current.MainWindow as PanelWindow;
             CommonData commonData = new CommonData();
             AllDeviceDataList allDeviceDataList = commonData.GetAllDeviceDataListObject();
 

@@ -357,7 +357,6 @@ namespace Valtero.Common
             //二重クリック防止(300ミリ秒)
             Valtero.Util.ButtonDelayController.SetButtonDisableDelayNotDuplicate(sender, 300);
 
-            TextBox selectedFirmwareFile = this.selectedFirmwareFile;
             VbUtil vbUtil = new VbUtil();
 
             // A file is required first; the upload button only turns on after a valid file is

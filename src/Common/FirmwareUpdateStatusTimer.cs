@@ -25,7 +25,6 @@ namespace Valtero.Common
 
         public FirmwareUpdateStatusTimer(Valtero.DeviceControl.DeviceData selectedDevice, FirmwareUpdate firmwareupdate)
         {
-            VbUtil vbUtil = new VbUtil();
             firmwareUpdate = firmwareupdate;
             this.selectedDevice = selectedDevice;
             // The DispatcherTimer ticks on the UI thread, so the handler can change controls

@@ -24,7 +24,6 @@ namespace Valtero.Common
         /// <summary>画面がロードされたら呼び出される。</summary>
         private void WindowLoaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            PanelWindow mainWindow = System.Windows.Application.Current.MainWindow as PanelWindow;
             CommonData commonData = new CommonData();
             AllDeviceDataList allDeviceDataList = commonData.GetAllDeviceDataListObject();
             DeviceDataList deviceDataList = allDeviceDataList.GetOutputDeviceDataList();

@@ -65,8 +65,6 @@ namespace Valtero.DeviceControl
             _destination = receiveData.Substring(startIndex + 1, endIndex - startIndex - 1);
             receiveData = receiveData.Substring(endIndex + 1);
 
-            startIndex = 0;
-
             // The command runs up to the first "=". Any later "=" stays in _data.
             endIndex = receiveData.IndexOf("=");
             if (endIndex < 0)

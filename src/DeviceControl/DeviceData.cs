@@ -212,16 +212,10 @@ namespace Valtero.DeviceControl
             {
                 _firmwareVersion = _firmwareVersion.Substring(0, index);
             }
-            else
-            {
-                _firmwareVersion = _firmwareVersion;
-            }
-            _state = "test";
             _isChecked = false;
             _operationType = OperationType.DEVICE;
             _groupName = "";
             _isDisconnected = false;
-            // _state ends as Setting_On. The "test" value set above is overwritten.
             _state = Properties.Resources.Setting_On;
         }
 

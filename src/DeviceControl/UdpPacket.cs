@@ -165,21 +165,16 @@ namespace Valtero.DeviceControl
         /// </summary>
         public void PacketReceive()
         {
-            Boolean receiveLoop = true;
-
-            if (receiveLoop)
+            EndPoint endPoint = remoteEp;
+            try
             {
-                EndPoint endPoint = (EndPoint)remoteEp;
-                try
-                {
-                    // Only one receive is pending at a time. The callback re-arms it, so the
-                    // receive loop continues until the socket is closed.
-                    listener.BeginReceiveFrom(receiveBuffer, 0, receiveBuffer.Length, SocketFlags.None, ref endPoint, new AsyncCallback(ReceiveCallback), this);
-                }
-                catch (Exception e)
-                {
-                    Debug.Print("UdpPacket : " + e.ToString());
-                }
+                // Only one receive is pending at a time. The callback re-arms it, so the
+                // receive loop continues until the socket is closed.
+                listener.BeginReceiveFrom(receiveBuffer, 0, receiveBuffer.Length, SocketFlags.None, ref endPoint, new AsyncCallback(ReceiveCallback), this);
+            }
+            catch (Exception e)
+            {
+                Debug.Print("UdpPacket : " + e.ToString());
             }
         }
 

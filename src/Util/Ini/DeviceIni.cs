@@ -19,19 +19,16 @@ namespace Valtero.Util.Ini
 
         public DeviceIni(string path)
         {
-            ApplicationTypeControl appTypeControl = new ApplicationTypeControl();
             _path = path;
         }
 
         public void SaveAllDeviceDataList(AllDeviceDataList allDeviceDataList)
         {
-            AllDeviceDataList dataList = allDeviceDataList;
-
             // These section names must match the ones read in LoadAllDeviceDataList.
-            SaveDeviceDataList(dataList._input, _path, "Input");
-            SaveDeviceDataList(dataList._output, _path, "Output");
-            SaveDeviceDataList(dataList._studentOutput, _path, "StudentOutput");
-            SaveDeviceDataList(dataList._otherClassroomsOutput, _path, "OtherClassroomsOutput");
+            SaveDeviceDataList(allDeviceDataList._input, _path, "Input");
+            SaveDeviceDataList(allDeviceDataList._output, _path, "Output");
+            SaveDeviceDataList(allDeviceDataList._studentOutput, _path, "StudentOutput");
+            SaveDeviceDataList(allDeviceDataList._otherClassroomsOutput, _path, "OtherClassroomsOutput");
         }
 
         public void SaveDeviceDataList(DeviceDataList deviceDataList, string path, string section)
@@ -92,7 +89,7 @@ namespace Valtero.Util.Ini
             ini.IniWriteValue(section, "GroupName_" + index, device._groupName);
             // Saved as the enum's integer value, so renumbering OperationType changes what
             // existing files load as.
-            ini.IniWriteValue(section, "OperationType_" + index, ((int)device._operationType).ToString()); ;
+            ini.IniWriteValue(section, "OperationType_" + index, ((int)device._operationType).ToString());
         }
 
         public AllDeviceDataList LoadAllDeviceDataList()

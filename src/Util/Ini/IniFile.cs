@@ -46,7 +46,7 @@ namespace Valtero.Util.Ini
             // cut to 254 characters.
             StringBuilder temp = new StringBuilder(255);
             // iniファイルより文字列を取得します。
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             string ret = temp.ToString();
             // 半角文字「%20」を空白に変換
             ret = ret.Replace("%20", " ");
@@ -57,7 +57,7 @@ namespace Valtero.Util.Ini
         {
             StringBuilder temp = new StringBuilder(255);
             // iniファイルより文字列を取得します。
-            int i = GetPrivateProfileString(Section, Key, defaultValue, temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, defaultValue, temp, 255, this.path);
             if (temp is null)
             {
                 return null;
