@@ -37,12 +37,12 @@ namespace Valtero
             // device group name leaves nothing selected.
             foreach (var item in ImageListBox.Items)
             {
-                var list = item as GroupImage;
+                var groupImage = item as GroupImage;
 
                 if (_deviceData._groupName is null || _deviceData._groupName == "")
                     break;
 
-                if (list._groupName == _deviceData._groupName)
+                if (groupImage._groupName == _deviceData._groupName)
                 {
                     ImageListBox.SelectedItem = item;
                     break;

@@ -298,7 +298,7 @@ namespace Valtero
                     this.SearchDeviceList.ItemsSource = deviceDataList;
                     SearchDeviceList.Items.Refresh();
                 }
-                else if (targetDevice != null)
+                else
                 {
                     //更新処理
                     deviceDataList[index].UpdateDeviceData(deviceData);

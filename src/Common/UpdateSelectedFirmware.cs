@@ -107,12 +107,12 @@ namespace Valtero.Common
 
             // Takes the text after the last backslash as the file name, e.g. "C:\fw\a.bin" gives
             // "a.bin"; with no backslash, LastIndexOf returns -1, so the whole path is used.
-            int headerIndex = file.Length;
-            int endLastDotLen = file.LastIndexOf(value: "\\") + 1;
-            int fileNameLen = headerIndex - endLastDotLen;
-            string startFileName = file.Substring(endLastDotLen, fileNameLen);
+            int fileLength = file.Length;
+            int fileNameIndex = file.LastIndexOf(value: "\\") + 1;
+            int fileNameLen = fileLength - fileNameIndex;
+            string fileName = file.Substring(fileNameIndex, fileNameLen);
             // The device reads the file from the form field named "fwfile".
-            string header = string.Format(headerTemplate, "fwfile", startFileName);
+            string header = string.Format(headerTemplate, "fwfile", fileName);
 
             byte[] headerbytes = System.Text.Encoding.UTF8.GetBytes(header);
 
